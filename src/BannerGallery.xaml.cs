@@ -1,0 +1,528 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using System.Windows.Input;
+using System.Windows.Media.Imaging;
+using System.Windows.Controls.Primitives;
+using System.Windows.Threading;
+using System.IO;
+using System.Windows.Printing;
+using System.Windows.Browser;
+using System.Collections.Generic;
+using Microsoft.SharePoint.Client;
+namespace SL.Banner.Rotator
+{
+    public partial class BannerGallery : UserControl
+    {
+        string errorMessage;
+        int currentImageIndex = 0;
+        int imgSlide = 0;
+        List<BannerImage> bannerImages;
+        public DispatcherTimer timer;
+        public DispatcherTimer posMediaTimer;
+        private ListItemCollection adsListItemCollection;
+        private List adsList;
+        private List<BannerImage> bannerVideos;
+        private ListItemCollection adsVideoItemCollection;
+        private List adsVideoList;
+
+        private delegate void UpdateUIMethod();
+
+        public BannerGallery()
+        {
+            // Required to initialize variables
+            InitializeComponent();
+
+            // Issues the SharePoint queries; the banner stays empty until the asynchronous
+            // callback posts DisplayAds back to the UI thread.
+            LoadImages();  // Step 6: Prime the Ads List
+        }
+        /// <summary>
+        /// Only queues loads on the shared context; nothing is fetched until the caller executes
+        /// the query.
+        /// </summary>
+        private void LoadVideos(ClientContext clientContext)
+        {
+            adsVideoList = clientContext.Web.Lists.GetByTitle("News");
+
+            CamlQuery camlQuery = new CamlQuery();
+            camlQuery.ViewXml = "<View></View>";
+
+            adsVideoItemCollection = adsVideoList.GetItems(camlQuery);
+
+            // Load all the ListItems from the News list
+            clientContext.Load(adsVideoItemCollection);
+
+            clientContext.Load(adsVideoList);
+        }
+
+
+
+        private void onVideoQuerySucceeded(object sender, ClientRequestSucceededEventArgs args)
+        {
+            UpdateUIMethod updateUI = new UpdateUIMethod(DisplayVideoAds);
+            this.Dispatcher.BeginInvoke(updateUI);
+        }
+        /// <summary>
+        /// Rebuilds bannerVideos from the News items; each entry's ReadMoreUrl points at the detail
+        /// page by item Id, e.g. Id 7 gives NewsDetail.aspx?ID=7.
+        /// </summary>
+        private void DisplayVideoAds()
+        {
+            bannerVideos = new List<BannerImage>();
+            BannerImage bannerImage = new BannerImage();
+            foreach (ListItem videoList in adsVideoItemCollection)
+            {
+                BannerImage addNews = new BannerImage();
+                addNews.NewsUrl = Convert.ToString(videoList["VideoURL"]);
+                addNews.ShortDescription = Convert.ToString(videoList["ShortDescription"]);
+                addNews.DetailedDescription = Convert.ToString(videoList["DetailedDescription"]);
+                addNews.Title = Convert.ToString(videoList["Title"]);
+                addNews.ReadMoreUrl = "../Lists/News/NewsDetail.aspx?ID="+videoList.Id;
+                addNews.Url = Convert.ToString(videoList["PreViewImageUrl"]);
+                bannerVideos.Add(addNews);
+            }
+
+            
+            // Play followed at once by Pause leaves the media element opened but paused.
+            this.bannerNews.Play();
+            this.bannerNews.Pause();
+
+           
+            // With an empty News list this indexes past the end and throws.
+            CurrentVideo(currentImageIndex);
+
+            currentImageIndex++;
+        }
+        private void onQueryVideoFailed(object sender, ClientRequestFailedEventArgs args)
+        {
+            errorMessage = args.Message;
+            HtmlPage.Window.Alert(errorMessage);
+            UpdateUIMethod eUI = new UpdateUIMethod(DisplayError);
+            this.Dispatcher.BeginInvoke(eUI);
+        }
+        /// <summary>
+        /// Builds one ClientContext and queues both the NewsLibrary and the News queries on it, so
+        /// the single ExecuteQueryAsync below fetches both lists in one round trip.
+        /// </summary>
+        private void LoadImages()
+        {
+            ClientContext clientContext = new ClientContext(Microsoft.SharePoint.Client.ApplicationContext.Current.Url);
+            adsList = clientContext.Web.Lists.GetByTitle("NewsLibrary");
+
+            CamlQuery camlQuery = new CamlQuery();
+            camlQuery.ViewXml = "<View></View>";
+            // Must run before ExecuteQueryAsync so the News items are loaded in the same request;
+            // DisplayAds reads adsVideoItemCollection and would fail if it were left unloaded.
+            LoadVideos(clientContext);// Step 7: Populate the Video Ads list
+            adsListItemCollection = adsList.GetItems(camlQuery);
+
+            // Load all the ListItems from the NewsLibrary list
+            clientContext.Load(adsListItemCollection);
+
+            // Execute the query on the server
+            clientContext.ExecuteQueryAsync(
+                    new ClientRequestSucceededEventHandler(onQuerySucceeded),
+                    new ClientRequestFailedEventHandler(onQueryFailed));
+            
+
+        }
+
+        /// <summary>
+        /// Runs on a background thread, so UI work is marshalled through the Dispatcher.
+        /// </summary>
+        private void onQuerySucceeded(object sender, ClientRequestSucceededEventArgs args)
+        {
+            UpdateUIMethod updateUI = new UpdateUIMethod(DisplayAds);
+
+            this.Dispatcher.BeginInvoke(updateUI);
+        }
+       
+        private void onQueryFailed(object sender, ClientRequestFailedEventArgs args)
+        {
+            errorMessage = args.Message;
+            HtmlPage.Window.Alert(errorMessage);
+            UpdateUIMethod eUI = new UpdateUIMethod(DisplayError);
+            this.Dispatcher.BeginInvoke(eUI);
+        }
+        /// <summary>
+        /// Runs on the UI thread once both lists are loaded. The button count follows the News
+        /// list, not NewsLibrary, capped at five: with 8 news items, buttons 1 to 5 are created.
+        /// </summary>
+        private void DisplayAds()
+        {
+          
+            bannerImages = new List<BannerImage>();
+            foreach (ListItem ads in adsListItemCollection)
+            {
+                BannerImage adImage = new BannerImage();
+                adImage.Url = "http://intranet.example/NewsLibrary/" + ads["FileLeafRef"].ToString();
+                
+                bannerImages.Add(adImage);
+            }
+
+           // Banner tabs
+            int count = adsVideoItemCollection.Count;
+            if (count >= 5) {
+                count = 5;
+            }
+            for (int i = 1; i <= count; i++) {
+                Button button = new Button();
+                button.Content = i.ToString();
+                button.Height = 25;
+                button.Width = 25;
+                button.Click += new RoutedEventHandler(this.Button_Click);
+                ImageBrush brush = new ImageBrush();
+                brush.Stretch = Stretch.Uniform;
+                Application currentApp = Application.Current;
+                button.Style = (Style)currentApp.Resources["RoundedBtn"];
+                this.videoButtons.Children.Add(button);
+            }
+            // Shows the first item right away and advances currentImageIndex to 1, so the first
+            // timer tick shows the second item.
+            DisplayVideoAds();
+            // Step 9: Cycle Through the Ads
+            StartCyclingBannerAds();
+
+        }
+
+        private void DisplayError()
+        {
+            HtmlPage.Window.Alert(errorMessage);
+        }
+        /// <summary>
+        /// Each tick advances one item every 3000 ms; SlideImageEffect reuses this interval so a
+        /// slide lasts exactly one tick.
+        /// </summary>
+        private void StartCyclingBannerAds()
+        {
+            timer = new DispatcherTimer();
+            timer.Interval = new TimeSpan(0, 0, 0, 0, 3000);
+            timer.Tick += new EventHandler(Tick);
+
+            timer.Start();
+        }
+
+        private void StopCyclingBannerAds()
+        {
+            timer.Stop();
+        }
+        /// <summary>
+        /// Shows item currentImageIndex with the slide-in animation; the index must be below
+        /// bannerVideos.Count.
+        /// </summary>
+        public void CurrentVideo(int currentImageIndex)
+        {
+            // Get the Current Ad from the Ad List
+            BannerImage currentAd = (BannerImage)bannerVideos[currentImageIndex];
+
+            // Set the Ads Source and Navigate Url to Ads Values
+         
+            bannerImage.Source = new BitmapImage(new Uri(currentAd.Url, UriKind.RelativeOrAbsolute));
+            bannerNews.Source = new Uri(currentAd.NewsUrl);
+            lnkReadMore.Tag = currentAd.ReadMoreUrl;
+            lnkReadMore.Cursor = System.Windows.Input.Cursors.Hand;
+            var Bitmap = new WriteableBitmap(bannerNews, null);
+            Binding bs = new Binding();
+            bs.Mode = BindingMode.OneTime;
+            bs.Path = new PropertyPath("");
+            bs.Source = currentAd.ShortDescription;
+            this.lblShortDescription.SetBinding(TextBlock.TextProperty, bs);
+            Binding b = new Binding();
+            b.Mode = BindingMode.OneTime;
+            b.Path = new PropertyPath("");
+            b.Source = currentAd.ShortDescription;
+            Binding tx = new Binding();
+            tx.Mode = BindingMode.OneTime;
+            tx.Path = new PropertyPath("");
+            tx.Source = currentAd.Title;
+            this.lblTitle.SetBinding(TextBlock.TextProperty, tx);
+           
+            //start the animation for each item.
+            SlideImageEffect(PanelHost, imgSlide).Begin();
+        }
+        /// <summary>
+        /// Same as CurrentVideo without the slide, used when a button picks an item so the panel
+        /// does not move.
+        /// </summary>
+        public void CurrentVideoWithoutAnimation(int currentImageIndex)
+        {
+            // Get the Current Ad from the Ad List
+            BannerImage currentAd = (BannerImage)bannerVideos[currentImageIndex];
+
+            // Set the Ads Source and Navigate Url to Ads Values
+
+            bannerImage.Source = new BitmapImage(new Uri(currentAd.Url, UriKind.RelativeOrAbsolute));
+            bannerNews.Source = new Uri(currentAd.NewsUrl);
+            ScaleTransform st = new ScaleTransform();
+            st.ScaleX = .5;
+            st.ScaleY = .5;
+            var Bitmap = new WriteableBitmap(bannerNews, st);
+            lnkReadMore.Tag = currentAd.ReadMoreUrl;
+            lnkReadMore.Cursor = System.Windows.Input.Cursors.Hand;
+            Binding bs = new Binding();
+            bs.Mode = BindingMode.OneTime;
+            bs.Path = new PropertyPath("");
+            bs.Source = currentAd.ShortDescription;
+            this.lblShortDescription.SetBinding(TextBlock.TextProperty, bs);
+            Binding b = new Binding();
+            b.Mode = BindingMode.OneTime;
+            b.Path = new PropertyPath("");
+            b.Source = currentAd.ShortDescription;
+            Binding tx = new Binding();
+            tx.Mode = BindingMode.OneTime;
+            tx.Path = new PropertyPath("");
+            tx.Source = currentAd.Title;
+            this.lblTitle.SetBinding(TextBlock.TextProperty, tx);
+           
+        }
+
+        /// <summary>
+        /// Allows the Ad to Tick like a clock, changing the Banner Image
+        /// every time each tick event is fired.
+        /// </summary>
+        /// <param name="o"></param>
+        /// <param name="sender"></param>
+        private void Tick(object o, EventArgs sender)
+        {
+            bannerNews.Visibility = Visibility.Collapsed;
+            bannerImage.Visibility = Visibility.Visible;
+            sliderScrubber.Value = 0;
+            // Guards against an index left past the end by an earlier pass, e.g. one set before
+            // the list shrank.
+            if (currentImageIndex >= bannerVideos.Count)
+            {
+                currentImageIndex = 0;
+            }
+            // Show the current item.
+            CurrentVideo(currentImageIndex);
+            Application currentApp = Application.Current;
+            //switch the active button mark.
+            foreach (UIElement ri in videoButtons.Children)
+            {
+                Button rd = ri as Button;
+                // Buttons are matched by their label, which is the one-based item number.
+                if (Convert.ToString(rd.Content) == Convert.ToString(currentImageIndex + 1))
+                {
+                    rd.Style = (Style)currentApp.Resources["RoundedBtnActive"];
+                }
+                else
+                {
+                    rd.Style = (Style)currentApp.Resources["RoundedBtn"];
+                }
+            }
+            if (currentImageIndex < bannerVideos.Count - 1)
+            {
+                currentImageIndex++;
+            } else {
+                currentImageIndex = 0;
+            }
+        }
+        /// <summary>
+        /// Shows the item whose number is on the clicked button
+        /// and stops cycling through the items.
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            sliderScrubber.Value = 0;
+            // Get the clicked button
+            Button currentbutton = (Button)sender;
+            Application currentApp = Application.Current;
+            ////change all the buttons'style/
+            foreach (UIElement ri in videoButtons.Children)
+            {
+                Button rd = ri as Button;
+                currentbutton.Style = rd.Style = (Style)currentApp.Resources["RoundedBtn"];
+            }
+            currentbutton.Style = (Style)currentApp.Resources["RoundedBtnActive"];
+
+            // Button labels are one-based, so "3" selects bannerVideos[2].
+            int index = Convert.ToInt32((currentbutton.Content).ToString()) - 1;
+            bannerImage.Visibility = Visibility.Visible;
+            bannerNews.Visibility = Visibility.Collapsed;
+            
+            CurrentVideoWithoutAnimation(index);
+           
+            StopCyclingBannerAds();
+            
+        }
+        /// <summary>
+        /// 创建轮播面板从右向左滑入的动画
+        /// </summary>
+        /// <param name="controlToAnimate"></param>
+        /// <param name="positionToMove"></param>
+        /// <returns></returns>
+        public Storyboard SlideImageEffect(UIElement controlToAnimate, double positionToMove)
+        {
+            //Create the animation to move the control.
+            DoubleAnimation doubleAnimation = new DoubleAnimation();
+
+            //Determine how long the animation will last.
+            if (timer != null) doubleAnimation.Duration = timer.Interval;
+            else                              doubleAnimation.Duration = TimeSpan.FromSeconds(1);//每次动画持续1s钟
+            //Create a StoryBoard to apply the animation.
+            Storyboard sb = new Storyboard();
+
+            //Determine how long the StoryBoard will run.
+            if (timer != null) sb.Duration = timer.Interval;
+            else sb.Duration = TimeSpan.FromSeconds(1);
+            //Add the animation to the StoryBoard.
+            sb.Children.Add(doubleAnimation);
+
+            //******
+            //Add starting and ending points for the animation
+            //******
+            //From and To refer to the point to start and end the animations.
+            doubleAnimation.From = 560;
+            doubleAnimation.To = 0;
+
+            //********
+            //Set the property to animate.
+            //********
+            //Set the storyboard target as the control to animate and set its target property
+            //to the X offset of its TranslateTransform.
+            Storyboard.SetTarget(doubleAnimation, controlToAnimate);
+            Storyboard.SetTargetProperty(doubleAnimation,
+                new PropertyPath("(UIElement.RenderTransform).(TranslateTransform.X)"));
+
+            return sb;
+        }
+        /// <summary>
+        /// Returns to the still image and restarts cycling; posMediaTimer must already exist, which
+        /// it does once play has been pressed.
+        /// </summary>
+        private void bannerNews_MediaEnded(object sender, RoutedEventArgs e)
+        {
+            bannerImage.Visibility = Visibility.Visible;
+            bannerNews.Visibility = Visibility.Collapsed;
+            TimeSpan ts = new TimeSpan(0, 0, 0, 0, 0);
+            posMediaTimer.Stop();
+            btnPlayPause.Content = ">>";
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Passes the detail page address to the page's portal_openModalDialog script function.
+        /// </summary>
+        private void lnkReadMore_Click(object sender, RoutedEventArgs e)
+        {
+            
+            if (lnkReadMore != null && lnkReadMore.Tag != null)
+            {
+                HtmlPage.Window.Invoke("portal_openModalDialog", new string[] { lnkReadMore.Tag.ToString() });
+                
+            }
+        }
+
+        private void bannerNews_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        {
+           
+            if (bannerNews.CurrentState == MediaElementState.Stopped)
+            {
+                bannerNews.Play();
+            }
+            else
+            {
+                bannerNews.Stop();
+            }
+
+        }
+
+        private void bannerNews_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
+        {
+        }
+
+        private void myPanel_MouseLeave(object sender, MouseEventArgs e)
+        {
+            myPanel.Opacity = 0.25;
+        }
+
+        private void myPanel_MouseEnter(object sender, MouseEventArgs e)
+        {
+            myPanel.Opacity = 1.0;
+        }
+
+        private void btnPlayPause_Click(object sender, RoutedEventArgs e)
+        {
+
+            DefaultPlayPauseSettings();
+        }
+
+
+        /// <summary>
+        /// IsChecked is a nullable bool, so the third branch covers the indeterminate state.
+        /// </summary>
+        private void DefaultPlayPauseSettings()
+        {
+            if (btnPlayPause.IsChecked == true)
+            {
+                bannerNews.Visibility = Visibility.Visible;
+                bannerImage.Visibility = Visibility.Collapsed;
+
+                bannerNews.Play();
+                StartTimer();
+                btnPlayPause.Content = "||";
+
+            }
+            else if (btnPlayPause.IsChecked == false)
+            {
+                bannerNews.Pause();
+                btnPlayPause.Content = ">>";
+                // posMediaTimer is created only when play is pressed, so the unchecked branch
+                // relies on play having come first.
+                posMediaTimer.Stop();
+            }
+            else
+            {
+                bannerNews.Pause();
+                btnPlayPause.Content = ">>";
+            }
+        }
+
+        private void bannerNews_MediaOpened(object sender, RoutedEventArgs e)
+        {
+            // The slider range is in milliseconds, so a 90 s clip gives a Maximum of 90000.
+            sliderScrubber.Maximum = bannerNews.NaturalDuration.TimeSpan.TotalMilliseconds;
+        }
+        /// <summary>
+        /// Fires on every slider change, including updates made by Each_Tick, so each progress
+        /// update also sets Position.
+        /// </summary>
+        private void SeekToMediaPosition(object sender, RoutedPropertyChangedEventArgs<double> args)
+        {
+            int SliderValue = (int)sliderScrubber.Value;
+            // Overloaded constructor takes the arguments days, hours, minutes, seconds, milliseconds.
+            // Create a TimeSpan with miliseconds equal to the slider value.
+            TimeSpan ts = new TimeSpan(0, 0, 0, 0, SliderValue);
+            bannerNews.Position = ts;
+        }
+
+        private void InitializePropertyValues()
+        {
+
+        }
+    
+
+        /// <summary>
+        /// Creates a new one-second timer on every play, and earlier ones are never stopped here,
+        /// so repeated plays add tick handlers.
+        /// </summary>
+        public void StartTimer()
+        {
+            posMediaTimer = new DispatcherTimer();
+            posMediaTimer.Interval = new TimeSpan(0, 0, 0, 1, 0);
+            posMediaTimer.Tick += new EventHandler(Each_Tick);
+
+            posMediaTimer.Start();
+        }
+        public void Each_Tick(object o, EventArgs sender)
+        {
+            sliderScrubber.Value = bannerNews.Position.TotalMilliseconds;
+        }
+    }
+}

@@ -36,6 +36,7 @@ namespace SL.Banner.Rotator
         {
             // The gallery begins loading SharePoint data from its constructor, so it needs
             // ApplicationContext.Current set when it is created.
+            Microsoft.SharePoint.Client.ApplicationContext.Init(e.InitParams, System.Threading.SynchronizationContext.Current);
             RootVisual = new BannerGallery();
         }
 

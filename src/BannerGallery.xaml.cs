@@ -100,7 +100,6 @@ namespace SL.Banner.Rotator
         private void onQueryVideoFailed(object sender, ClientRequestFailedEventArgs args)
         {
             errorMessage = args.Message;
-            HtmlPage.Window.Alert(errorMessage);
             UpdateUIMethod eUI = new UpdateUIMethod(DisplayError);
             this.Dispatcher.BeginInvoke(eUI);
         }
@@ -144,7 +143,6 @@ namespace SL.Banner.Rotator
         private void onQueryFailed(object sender, ClientRequestFailedEventArgs args)
         {
             errorMessage = args.Message;
-            HtmlPage.Window.Alert(errorMessage);
             UpdateUIMethod eUI = new UpdateUIMethod(DisplayError);
             this.Dispatcher.BeginInvoke(eUI);
         }

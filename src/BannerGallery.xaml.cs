@@ -92,7 +92,8 @@ namespace SL.Banner.Rotator
             this.bannerNews.Pause();
 
            
-            // With an empty News list this indexes past the end and throws.
+            // An empty News list leaves nothing to show.
+            if (bannerVideos.Count == 0) return;
             CurrentVideo(currentImageIndex);
 
             currentImageIndex++;
@@ -183,7 +184,7 @@ namespace SL.Banner.Rotator
             // timer tick shows the second item.
             DisplayVideoAds();
             // Step 9: Cycle Through the Ads
-            StartCyclingBannerAds();
+            if (bannerVideos.Count > 0) StartCyclingBannerAds();
 
         }
 
@@ -220,7 +221,7 @@ namespace SL.Banner.Rotator
             // Set the Ads Source and Navigate Url to Ads Values
          
             bannerImage.Source = new BitmapImage(new Uri(currentAd.Url, UriKind.RelativeOrAbsolute));
-            bannerNews.Source = new Uri(currentAd.NewsUrl);
+            bannerNews.Source = string.IsNullOrEmpty(currentAd.NewsUrl) ? null : new Uri(currentAd.NewsUrl);
             lnkReadMore.Tag = currentAd.ReadMoreUrl;
             lnkReadMore.Cursor = System.Windows.Input.Cursors.Hand;
             var Bitmap = new WriteableBitmap(bannerNews, null);
@@ -254,7 +255,7 @@ namespace SL.Banner.Rotator
             // Set the Ads Source and Navigate Url to Ads Values
 
             bannerImage.Source = new BitmapImage(new Uri(currentAd.Url, UriKind.RelativeOrAbsolute));
-            bannerNews.Source = new Uri(currentAd.NewsUrl);
+            bannerNews.Source = string.IsNullOrEmpty(currentAd.NewsUrl) ? null : new Uri(currentAd.NewsUrl);
             ScaleTransform st = new ScaleTransform();
             st.ScaleX = .5;
             st.ScaleY = .5;
@@ -463,6 +464,8 @@ namespace SL.Banner.Rotator
                 bannerImage.Visibility = Visibility.Collapsed;
 
                 bannerNews.Play();
+                // Stops the rotation while the video plays; MediaEnded starts it again.
+                if (timer != null) StopCyclingBannerAds();
                 StartTimer();
                 btnPlayPause.Content = "||";
 
@@ -488,8 +491,8 @@ namespace SL.Banner.Rotator
             sliderScrubber.Maximum = bannerNews.NaturalDuration.TimeSpan.TotalMilliseconds;
         }
         /// <summary>
-        /// Fires on every slider change, including updates made by Each_Tick, so each progress
-        /// update also sets Position.
+        /// Fires on slider changes; Each_Tick detaches it while it shows the progress, so only
+        /// the user's moves and the resets to 0 set Position.
         /// </summary>
         private void SeekToMediaPosition(object sender, RoutedPropertyChangedEventArgs<double> args)
         {
@@ -520,7 +523,9 @@ namespace SL.Banner.Rotator
         }
         public void Each_Tick(object o, EventArgs sender)
         {
+            sliderScrubber.ValueChanged -= SeekToMediaPosition;
             sliderScrubber.Value = bannerNews.Position.TotalMilliseconds;
+            sliderScrubber.ValueChanged += SeekToMediaPosition;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace SL.Banner.Rotator
 
             // Issues the SharePoint queries; the banner stays empty until the asynchronous
             // callback posts DisplayAds back to the UI thread.
-            LoadImages();  // Step 6: Prime the Ads List
+            LoadImages();
         }
         /// <summary>
         /// Only queues loads on the shared context; nothing is fetched until the caller executes
@@ -117,7 +117,7 @@ namespace SL.Banner.Rotator
             camlQuery.ViewXml = "<View></View>";
             // Must run before ExecuteQueryAsync so the News items are loaded in the same request;
             // DisplayAds reads adsVideoItemCollection and would fail if it were left unloaded.
-            LoadVideos(clientContext);// Step 7: Populate the Video Ads list
+            LoadVideos(clientContext);
             adsListItemCollection = adsList.GetItems(camlQuery);
 
             // Load all the ListItems from the NewsLibrary list
@@ -183,7 +183,6 @@ namespace SL.Banner.Rotator
             // Shows the first item right away and advances currentImageIndex to 1, so the first
             // timer tick shows the second item.
             DisplayVideoAds();
-            // Step 9: Cycle Through the Ads
             if (bannerVideos.Count > 0) StartCyclingBannerAds();
 
         }

@@ -73,7 +73,6 @@ namespace SL.Banner.Rotator
         private void DisplayVideoAds()
         {
             bannerVideos = new List<BannerImage>();
-            BannerImage bannerImage = new BannerImage();
             foreach (ListItem videoList in adsVideoItemCollection)
             {
                 BannerImage addNews = new BannerImage();
@@ -174,8 +173,6 @@ namespace SL.Banner.Rotator
                 button.Height = 25;
                 button.Width = 25;
                 button.Click += new RoutedEventHandler(this.Button_Click);
-                ImageBrush brush = new ImageBrush();
-                brush.Stretch = Stretch.Uniform;
                 Application currentApp = Application.Current;
                 button.Style = (Style)currentApp.Resources["RoundedBtn"];
                 this.videoButtons.Children.Add(button);
@@ -215,7 +212,7 @@ namespace SL.Banner.Rotator
         public void CurrentVideo(int currentImageIndex)
         {
             // Get the Current Ad from the Ad List
-            BannerImage currentAd = (BannerImage)bannerVideos[currentImageIndex];
+            BannerImage currentAd = bannerVideos[currentImageIndex];
 
             // Set the Ads Source and Navigate Url to Ads Values
          
@@ -223,16 +220,11 @@ namespace SL.Banner.Rotator
             bannerNews.Source = string.IsNullOrEmpty(currentAd.NewsUrl) ? null : new Uri(currentAd.NewsUrl);
             lnkReadMore.Tag = currentAd.ReadMoreUrl;
             lnkReadMore.Cursor = System.Windows.Input.Cursors.Hand;
-            var Bitmap = new WriteableBitmap(bannerNews, null);
             Binding bs = new Binding();
             bs.Mode = BindingMode.OneTime;
             bs.Path = new PropertyPath("");
             bs.Source = currentAd.ShortDescription;
             this.lblShortDescription.SetBinding(TextBlock.TextProperty, bs);
-            Binding b = new Binding();
-            b.Mode = BindingMode.OneTime;
-            b.Path = new PropertyPath("");
-            b.Source = currentAd.ShortDescription;
             Binding tx = new Binding();
             tx.Mode = BindingMode.OneTime;
             tx.Path = new PropertyPath("");
@@ -249,16 +241,12 @@ namespace SL.Banner.Rotator
         public void CurrentVideoWithoutAnimation(int currentImageIndex)
         {
             // Get the Current Ad from the Ad List
-            BannerImage currentAd = (BannerImage)bannerVideos[currentImageIndex];
+            BannerImage currentAd = bannerVideos[currentImageIndex];
 
             // Set the Ads Source and Navigate Url to Ads Values
 
             bannerImage.Source = new BitmapImage(new Uri(currentAd.Url, UriKind.RelativeOrAbsolute));
             bannerNews.Source = string.IsNullOrEmpty(currentAd.NewsUrl) ? null : new Uri(currentAd.NewsUrl);
-            ScaleTransform st = new ScaleTransform();
-            st.ScaleX = .5;
-            st.ScaleY = .5;
-            var Bitmap = new WriteableBitmap(bannerNews, st);
             lnkReadMore.Tag = currentAd.ReadMoreUrl;
             lnkReadMore.Cursor = System.Windows.Input.Cursors.Hand;
             Binding bs = new Binding();
@@ -266,10 +254,6 @@ namespace SL.Banner.Rotator
             bs.Path = new PropertyPath("");
             bs.Source = currentAd.ShortDescription;
             this.lblShortDescription.SetBinding(TextBlock.TextProperty, bs);
-            Binding b = new Binding();
-            b.Mode = BindingMode.OneTime;
-            b.Path = new PropertyPath("");
-            b.Source = currentAd.ShortDescription;
             Binding tx = new Binding();
             tx.Mode = BindingMode.OneTime;
             tx.Path = new PropertyPath("");
@@ -398,7 +382,6 @@ namespace SL.Banner.Rotator
         {
             bannerImage.Visibility = Visibility.Visible;
             bannerNews.Visibility = Visibility.Collapsed;
-            TimeSpan ts = new TimeSpan(0, 0, 0, 0, 0);
             posMediaTimer.Stop();
             btnPlayPause.Content = ">>";
             timer.Start();

@@ -73,15 +73,15 @@ namespace SL.Banner.Rotator
         private void DisplayVideoAds()
         {
             bannerVideos = new List<BannerImage>();
-            foreach (ListItem videoList in adsVideoItemCollection)
+            foreach (ListItem videoItem in adsVideoItemCollection)
             {
                 BannerImage addNews = new BannerImage();
-                addNews.NewsUrl = Convert.ToString(videoList["VideoURL"]);
-                addNews.ShortDescription = Convert.ToString(videoList["ShortDescription"]);
-                addNews.DetailedDescription = Convert.ToString(videoList["DetailedDescription"]);
-                addNews.Title = Convert.ToString(videoList["Title"]);
-                addNews.ReadMoreUrl = "../Lists/News/NewsDetail.aspx?ID="+videoList.Id;
-                addNews.Url = Convert.ToString(videoList["PreViewImageUrl"]);
+                addNews.VideoUrl = Convert.ToString(videoItem["VideoURL"]);
+                addNews.ShortDescription = Convert.ToString(videoItem["ShortDescription"]);
+                addNews.DetailedDescription = Convert.ToString(videoItem["DetailedDescription"]);
+                addNews.Title = Convert.ToString(videoItem["Title"]);
+                addNews.ReadMoreUrl = "../Lists/News/NewsDetail.aspx?ID="+videoItem.Id;
+                addNews.Url = Convert.ToString(videoItem["PreViewImageUrl"]);
                 bannerVideos.Add(addNews);
             }
 
@@ -217,7 +217,7 @@ namespace SL.Banner.Rotator
             // Set the Ads Source and Navigate Url to Ads Values
          
             bannerImage.Source = new BitmapImage(new Uri(currentAd.Url, UriKind.RelativeOrAbsolute));
-            bannerNews.Source = string.IsNullOrEmpty(currentAd.NewsUrl) ? null : new Uri(currentAd.NewsUrl);
+            bannerNews.Source = string.IsNullOrEmpty(currentAd.VideoUrl) ? null : new Uri(currentAd.VideoUrl);
             lnkReadMore.Tag = currentAd.ReadMoreUrl;
             lnkReadMore.Cursor = System.Windows.Input.Cursors.Hand;
             Binding bs = new Binding();
@@ -246,7 +246,7 @@ namespace SL.Banner.Rotator
             // Set the Ads Source and Navigate Url to Ads Values
 
             bannerImage.Source = new BitmapImage(new Uri(currentAd.Url, UriKind.RelativeOrAbsolute));
-            bannerNews.Source = string.IsNullOrEmpty(currentAd.NewsUrl) ? null : new Uri(currentAd.NewsUrl);
+            bannerNews.Source = string.IsNullOrEmpty(currentAd.VideoUrl) ? null : new Uri(currentAd.VideoUrl);
             lnkReadMore.Tag = currentAd.ReadMoreUrl;
             lnkReadMore.Cursor = System.Windows.Input.Cursors.Hand;
             Binding bs = new Binding();
@@ -266,9 +266,9 @@ namespace SL.Banner.Rotator
         /// Allows the Ad to Tick like a clock, changing the Banner Image
         /// every time each tick event is fired.
         /// </summary>
-        /// <param name="o"></param>
         /// <param name="sender"></param>
-        private void Tick(object o, EventArgs sender)
+        /// <param name="e"></param>
+        private void Tick(object sender, EventArgs e)
         {
             bannerNews.Visibility = Visibility.Collapsed;
             bannerImage.Visibility = Visibility.Visible;
@@ -283,17 +283,17 @@ namespace SL.Banner.Rotator
             CurrentVideo(currentImageIndex);
             Application currentApp = Application.Current;
             //switch the active button mark.
-            foreach (UIElement ri in videoButtons.Children)
+            foreach (UIElement element in videoButtons.Children)
             {
-                Button rd = ri as Button;
+                Button button = element as Button;
                 // Buttons are matched by their label, which is the one-based item number.
-                if (Convert.ToString(rd.Content) == Convert.ToString(currentImageIndex + 1))
+                if (Convert.ToString(button.Content) == Convert.ToString(currentImageIndex + 1))
                 {
-                    rd.Style = (Style)currentApp.Resources["RoundedBtnActive"];
+                    button.Style = (Style)currentApp.Resources["RoundedBtnActive"];
                 }
                 else
                 {
-                    rd.Style = (Style)currentApp.Resources["RoundedBtn"];
+                    button.Style = (Style)currentApp.Resources["RoundedBtn"];
                 }
             }
             if (currentImageIndex < bannerVideos.Count - 1)
@@ -316,10 +316,10 @@ namespace SL.Banner.Rotator
             Button currentbutton = (Button)sender;
             Application currentApp = Application.Current;
             ////change all the buttons'style/
-            foreach (UIElement ri in videoButtons.Children)
+            foreach (UIElement element in videoButtons.Children)
             {
-                Button rd = ri as Button;
-                currentbutton.Style = rd.Style = (Style)currentApp.Resources["RoundedBtn"];
+                Button button = element as Button;
+                currentbutton.Style = button.Style = (Style)currentApp.Resources["RoundedBtn"];
             }
             currentbutton.Style = (Style)currentApp.Resources["RoundedBtnActive"];
 
@@ -503,7 +503,7 @@ namespace SL.Banner.Rotator
 
             posMediaTimer.Start();
         }
-        public void Each_Tick(object o, EventArgs sender)
+        public void Each_Tick(object sender, EventArgs e)
         {
             sliderScrubber.ValueChanged -= SeekToMediaPosition;
             sliderScrubber.Value = bannerNews.Position.TotalMilliseconds;

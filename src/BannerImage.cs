@@ -13,7 +13,7 @@ namespace SL.Banner.Rotator
         /// Address of the item's video, taken from the VideoURL field; ReadMoreUrl holds the
         /// relative detail page link.
         /// </summary>
-        public string NewsUrl { get; set; }
+        public string VideoUrl { get; set; }
         public string Title { get; set; }
         public string ShortDescription { get; set; }
         public string DetailedDescription { get; set; }
